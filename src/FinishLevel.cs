@@ -1,0 +1,27 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class FinishLevel : MonoBehaviour
+{
+    public GameObject winUI;
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        // 1. Enable win UI
+        if (winUI != null)
+        {
+            winUI.SetActive(true);
+        }
+
+        // 2. Stop time
+        Time.timeScale = 0;
+        
+        CoinManager.Instance.FinishRun();
+        
+        // Save time
+        RunTimer.Instance.SaveBestTime(SceneManager.GetActiveScene().name);
+        
+        // Stop timer
+        RunTimer.Instance.StopTimer();
+    }
+}
