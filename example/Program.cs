@@ -33,24 +33,26 @@ static class Program
         pages.LoadLevel();
         Run(1);
         Say($"Coin at start: {CoinState()}");
-        Run(bestSaved ? 263 : 135); // a saved best makes this a slower run
+        Run(bestSaved ? 231 : 103); // a saved best makes this a slower run
         var player = scene["Player"].transform;
         foreach (var name in new[] { "Coin", "JumpPad", "Booster", "GravityChanger" })
         {
             Touch(name);
             Say($"Touch {name}: coin {CoinState()}, coins {CoinManager.Instance.GetTotalCoinsCollected()}, velocity {player.GetComponent<Rigidbody2D>().linearVelocity}, gravity {Physics2D.gravity}, rotation {player.eulerAngles.z}, up {player.up}");
         }
-        for (int i = 0; i < 2; i++)
+        var pause = Get<PauseManager>("PauseManager");
+        foreach (bool on in new[] { true, true, false })
         {
+            pause.enabled = on;
             InputAction.Press("<Keyboard>/escape");
-            Say($"Escape: pause menu shown {scene["PauseMenu"].activeSelf}, time scale {Time.timeScale}");
+            Say($"Escape, pause manager {(on ? "on" : "off")}: pause menu shown {scene["PauseMenu"].activeSelf}, time scale {Time.timeScale}");
             Run(32);
         }
 
         Touch("Finish");
         Say($"Reach the finish after {levelFrames} frames ({levelFrames * FrameLength} s): win UI shown {scene["WinUI"].activeSelf}, time scale {Time.timeScale}");
         Say("Win UI: click Main menu");
-        Get<PauseManager>("PauseManager").LoadMainMenu();
+        pause.LoadMainMenu();
         Say("Main menu: click Start");
         Get<MainMenuManager>("MainMenu").StartGame();
         ShowLevelSelect();

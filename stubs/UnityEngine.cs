@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): only what the scripts of src/ call, plus the parts
-// marked "Host-only" that the example and the tests use to play the engine's part. Nothing is
-// rendered and no physics runs: the host delivers touches with SendMessage.
+// Stand-in for the Unity engine: what the scripts of src/ call, plus the parts marked "Host-only"
+// that the example and the tests use to play the engine's part. Nothing is rendered or simulated.
 using System;
 using System.Collections;
 using System.Collections.Generic;

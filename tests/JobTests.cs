@@ -290,11 +290,11 @@ public class JobTests
     {
         var changer = Add<GravityChanger>();
         changer.newGravityDirection = Vector2.up;
-        changer.targetRotationZ = 180f;
+        changer.targetRotationZ = 90f;
         var player = Player();
         Touch(changer, player);
         Assert.Equal("(0.00, 9.81)", Physics2D.gravity.ToString());
-        Assert.Equal(-1f, player.transform.up.y, 3);
+        Assert.Equal(-1f, player.transform.up.x, 3);
     }
 
     [Fact]
