@@ -7,6 +7,11 @@ public class FinishLevel : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
+        if (!other.CompareTag("Player"))
+        {
+            return;
+        }
+
         // 1. Enable win UI
         if (winUI != null)
         {

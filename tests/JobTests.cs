@@ -9,8 +9,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/JOBS.md, then the rules they rest on. The engine's state is static,
-// so each test starts from a clean slate.
+// One test a job, then the rules they rest on. The engine's state is static: each test resets it.
 public class JobTests
 {
     bool quit;
@@ -190,6 +189,7 @@ public class JobTests
         var finish = Add<FinishLevel>();
         finish.winUI = Hidden();
         var timer = Add<RunTimer>();
+        Touch(finish, Add<Collider2D>()); // not the player: the run goes on
         EngineHost.Frame(2f);
         Touch(finish, Player());
         Assert.True(finish.winUI.activeSelf);
