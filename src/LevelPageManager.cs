@@ -15,7 +15,7 @@ public class LevelPageManager : MonoBehaviour
     /// <summary>
     /// This is the build index of the scene holding this manager, not of the page's level.
     /// </summary>
-    private int currentLevelIndex;
+    private int currentSceneIndex;
 
     public void LoadLevel()
     {
@@ -36,7 +36,7 @@ public class LevelPageManager : MonoBehaviour
 
     void Start()
     {
-        currentLevelIndex = SceneManager.GetActiveScene().buildIndex;
+        currentSceneIndex = SceneManager.GetActiveScene().buildIndex;
         
         // Load last page
         currentPage = PlayerPrefs.GetInt("LastLevelPage", 0);
@@ -103,7 +103,7 @@ public class LevelPageManager : MonoBehaviour
     {
         // Loads the scene after this one in build order; past the last one, it falls back to
         // LevelSelect.
-        int nextSceneIndex = currentLevelIndex + 1;
+        int nextSceneIndex = currentSceneIndex + 1;
 
         // Make sure the next scene exists
         if (nextSceneIndex < SceneManager.sceneCountInBuildSettings)
