@@ -12,13 +12,13 @@ public class FinishLevel : MonoBehaviour
             return;
         }
 
-        // 1. Enable win UI
+        // Enable win UI
         if (winUI != null)
         {
             winUI.SetActive(true);
         }
 
-        // 2. Stop time
+        // Stop time
         Time.timeScale = 0;
         
         CoinManager.Instance.FinishRun();

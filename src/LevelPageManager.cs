@@ -68,7 +68,7 @@ public class LevelPageManager : MonoBehaviour
 
         string sceneName = sceneNames[index];
 
-        // ✅ Only show Best Time for LevelX scenes
+        // Only show Best Time for LevelX scenes
         if (sceneName == "Level0")
         {
             bestTimeText.text = ""; // Leave blank, no Best Time here
@@ -81,7 +81,7 @@ public class LevelPageManager : MonoBehaviour
         if (bestTimeText) 
             bestTimeText.text = "Best Time: -:--:--";
             
-        // ✅ Only show if the player has completed this level at least once!
+        // Only show if the player has completed this level at least once!
         if (best == 0f)
         {
             return; // Don't display a time

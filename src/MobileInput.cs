@@ -18,6 +18,6 @@ public class MobileInput : MonoBehaviour
     void LateUpdate()
     {
         // A jump press lasts one frame: Update readers see it, then it clears here.
-        JumpPressed = false; // ✅ reset each frame
+        JumpPressed = false; // reset each frame
     }
 }

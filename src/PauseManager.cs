@@ -6,14 +6,14 @@ public class PauseManager : MonoBehaviour
     public GameObject pauseMenuUI;
     private bool isPaused = false;
 
-    private PlayerControls controls; // ✅ Add the actions
+    private PlayerControls controls;
 
     void Awake()
     {
         // Created in Awake because OnEnable, which enables it, runs right after.
         controls = new PlayerControls();
 
-        // ✅ Pause listener
+        // Pause listener
         controls.Player.Pause.performed += ctx => TogglePause();
     }
 
@@ -58,12 +58,12 @@ public class PauseManager : MonoBehaviour
 
         // LoadScene finishes on a later frame, so the persistent CoinManager is still reachable
         // here.
-        CoinManager.Instance.FailRunOrRestart(); // ✅ Discard run coins!
+        CoinManager.Instance.FailRunOrRestart(); // Discard run coins!
     }
 
     public void QuitGame()
     {
-        CoinManager.Instance.FailRunOrRestart(); // ✅ Discard run coins!
+        CoinManager.Instance.FailRunOrRestart(); // Discard run coins!
         Application.Quit();
     }
 }
