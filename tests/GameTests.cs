@@ -9,12 +9,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job, then the rules they rest on. The engine's state is static: each test resets it.
-public class JobTests
+// One test a feature, then the rules they rest on. The engine's state is static: each test resets it.
+public class GameTests
 {
     bool quit;
 
-    public JobTests()
+    public GameTests()
     {
         EngineHost.Reset();
         SceneManager.buildScenes = new[] { "MainMenu", "LevelSelect", "Level0", "Level1" };
